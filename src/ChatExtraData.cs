@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+
+namespace CustomDesktop
+{
+    /// <summary>
+    /// Per-chat UI extras held in WPF tab items. The constructor is private, so instances can only
+    /// be created from inside this class.
+    /// </summary>
+    class ChatExtraData
+    {
+        public List<TabItem> webPages;
+        public List<TabItem> screenPops;
+        public TabControl agentNotes { get; set; }
+
+        private ChatExtraData()
+        {
+            webPages = new List<TabItem>();
+            screenPops = new List<TabItem>();
+        }
+    }
+}
