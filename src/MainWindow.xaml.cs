@@ -12,7 +12,7 @@ using log4net;
 using Microsoft.Win32;
 using Nortel.CCT;
 using WebSocketSharp;
-using CDEntities;
+using static CustomDesktop.CDEntities;
 using Environment = System.Environment;
 using EncoderDecoder;
 using EncoderDecoder.Notifications;

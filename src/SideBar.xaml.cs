@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using CDEntities;
+using static CustomDesktop.CDEntities;
 using System.Linq;
 using System.Reflection;
 using System.Windows;

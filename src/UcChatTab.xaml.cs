@@ -1,13 +1,10 @@
 #pragma warning disable 1591
 
 namespace CustomDesktop {
-    using CDData;
-    using CDEntities;
-    using CustomDesktop.AUX;
+    using static CustomDesktop.CDEntities;
     using EncoderDecoder.Notifications;
     using EncoderDecoder.Requests;
     using log4net;
-    using MobileDesktop;
     using System;
     using System.IO;
     using System.Reflection;
@@ -15,8 +12,6 @@ namespace CustomDesktop {
     using System.Windows.Controls;
     using System.Windows.Documents;
     using System.Windows.Markup;
-    using UcChatWindow;
-    using static UcChatWindow.UcChatWindow;
 
     /// <summary>
     /// UcChatTab.xaml
