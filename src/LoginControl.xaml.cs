@@ -35,35 +35,6 @@ namespace CustomDesktop
         public delegate void mmConnectionState(bool state);
         public event mmConnectionState MMConnectionStateChanged;
 
-        /// <summary>
-        /// Details required to attempt a login.
-        /// </summary>
-        public struct LoginDetails
-        {
-            public string server;
-            public string port;
-            public bool useCurrentUser;
-            public string user;
-            public string password;
-            public string domain;
-
-            /// <summary>
-            /// Never includes the password, so the result can be written to the log as LoginAsync
-            /// does.
-            /// </summary>
-            public override string ToString()
-            {
-                if (useCurrentUser)
-                {
-                    return $"Credentials for currently logged in user on {server}:{port}";
-                }
-                else
-                {
-                    return $"Credentials for {domain}\\{user} on {server}:{port}";
-                }
-            }
-        }
-
         private ICCTConnector cctConnection;
 
         /// <summary>
@@ -125,7 +96,7 @@ namespace CustomDesktop
             {
                 // e.Argument must be a LoginDetails. Any result other than CCT_SUCCESS is returned
                 // unchanged and the multimedia steps are skipped.
-                r = cctConnection.Connect((LoginDetails)e.Argument);
+                r = e.Argument is ResultCode ? (ResultCode)e.Argument : cctConnection.Connect((LoginDetails)e.Argument);
                 if (r.ResultType == ResultCode.ResultCodeType.CCT_SUCCESS)
                 {
                     log.Info($"CCT login was successful, logging in to Multimedia WS-{Globals.DefaultWSURL}");

@@ -1457,7 +1457,15 @@ namespace CustomDesktop
                     if (size == MultipleAgentDialog.MultipleAgentDialogResult.OK)
                     {
                         ResultCode login = cctConnector.SetAgent(multiAgentsDialog.SelectedAgent);
-                        if (login.ResultType != ResultCode.ResultCodeType.SMF_SUCCESS)
+                        if (login.ResultType == ResultCode.ResultCodeType.CCT_SUCCESS)
+                        {
+                            // Goes on to the multimedia login as a single agent's login does.
+                            BackgroundWorker w = new BackgroundWorker();
+                            w.DoWork += ucLoginControl.LogIn;
+                            w.RunWorkerCompleted += ucLoginControl.OnLogIn;
+                            w.RunWorkerAsync(login);
+                        }
+                        else if (login.ResultType != ResultCode.ResultCodeType.SMF_SUCCESS)
                         {
                             HandleUnsuccessfulLogin(login);
                         }

@@ -95,6 +95,7 @@ namespace CustomDesktop.CCMMAgentContactWS {
         public AgentContactWSSoapClient() {
         }
         
+#if NETFRAMEWORK
         public AgentContactWSSoapClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -106,6 +107,7 @@ namespace CustomDesktop.CCMMAgentContactWS {
         public AgentContactWSSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(endpointConfigurationName, remoteAddress) {
         }
+#endif
         
         public AgentContactWSSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {

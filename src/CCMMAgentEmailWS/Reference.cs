@@ -108,6 +108,7 @@ namespace CustomDesktop.CCMMAgentEmailWS {
         public AgentEmailWSSoapClient() {
         }
         
+#if NETFRAMEWORK
         public AgentEmailWSSoapClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -119,6 +120,7 @@ namespace CustomDesktop.CCMMAgentEmailWS {
         public AgentEmailWSSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(endpointConfigurationName, remoteAddress) {
         }
+#endif
         
         public AgentEmailWSSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {

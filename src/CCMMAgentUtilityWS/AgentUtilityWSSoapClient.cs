@@ -6,6 +6,7 @@ namespace CustomDesktop.CCMMAgentUtilityWS {
         public AgentUtilityWSSoapClient() {
         }
         
+#if NETFRAMEWORK
         public AgentUtilityWSSoapClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -17,6 +18,7 @@ namespace CustomDesktop.CCMMAgentUtilityWS {
         public AgentUtilityWSSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(endpointConfigurationName, remoteAddress) {
         }
+#endif
         
         public AgentUtilityWSSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
