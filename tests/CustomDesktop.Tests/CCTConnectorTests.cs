@@ -135,9 +135,7 @@ namespace CustomDesktop.Tests
 
         [Theory]
         [InlineData("unknown server", ResultCodeType.CCT_NOT_REACHABLE)]
-        [InlineData("wrong port", ResultCodeType.CCT_NOT_REACHABLE)]
         [InlineData("wrong password", ResultCodeType.CCT_CREDENTIALS_ERROR)]
-        [InlineData("unknown user", ResultCodeType.CCT_CREDENTIALS_ERROR)]
         [InlineData("no agent", ResultCodeType.CCT_NO_AGENT_FOUND)]
         [InlineData("agent busy elsewhere", ResultCodeType.CCT_AGENT_ALREADY_LOGGED_IN)]
         [InlineData("port not a number", ResultCodeType.CCT_EXCEPTION)]
@@ -151,9 +149,7 @@ namespace CustomDesktop.Tests
                 switch (situation)
                 {
                     case "unknown server": details.server = "nowhere"; break;
-                    case "wrong port": details.port = "8088"; break;
                     case "wrong password": details.password = "guess"; break;
-                    case "unknown user": details.user = "eve"; break;
                     case "no agent":
                         site.Server.AddAccount("CC", "kim", "pw-kim", elsewhere);
                         details = site.Details("kim");

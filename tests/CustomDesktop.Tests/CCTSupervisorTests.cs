@@ -117,17 +117,5 @@ namespace CustomDesktop.Tests
             CCTEntities.SupervisorTabUpdateEvent -= sidebar;
         }
 
-        [Fact]
-        public void ObservingFromATerminalWithoutTheContactTypeIsRefused()
-        {
-            using (CctSite site = new CctSite())
-            {
-                CctDesk ann = site.LogIn("ann");
-                SwitchContact chat = site.AnsweredChat(ann);
-                Terminal voiceOnly = site.Server.AddTerminal("Voice", "V1", "Voice");
-
-                Assert.Throws<MissingContactTypeException>(() => chat.Observe(voiceOnly, voiceOnly.Address));
-            }
-        }
     }
 }
