@@ -94,7 +94,8 @@ namespace CustomDesktop
             ResultCode r = new ResultCode();
             try
             {
-                // e.Argument must be a LoginDetails. Any result other than CCT_SUCCESS is returned
+                // e.Argument is a LoginDetails, or the ResultCode of SetAgent for an agent chosen
+                // from several. Any result other than CCT_SUCCESS is returned
                 // unchanged and the multimedia steps are skipped.
                 r = e.Argument is ResultCode ? (ResultCode)e.Argument : cctConnection.Connect((LoginDetails)e.Argument);
                 if (r.ResultType == ResultCode.ResultCodeType.CCT_SUCCESS)
