@@ -371,14 +371,20 @@ namespace CustomDesktop
         #region Contacts
 
         /// <summary>
-        /// Null when the contact is not known here.
+        /// Null when the contact is not known here. On a consult receiver the parent's ID gives the
+        /// consult contact.
         /// </summary>
         public Contact GetContact(long contactID)
         {
             lock (sync)
             {
                 Contact contact;
-                return contacts.TryGetValue(contactID, out contact) ? contact : null;
+                if (contacts.TryGetValue(contactID, out contact))
+                {
+                    return contact;
+                }
+                // A consult receiver joins the parent's room, so the parent's ID finds the consult.
+                return contacts.Values.FirstOrDefault(c => c.IsConsultContact() && c.ParentID == contactID && !originatedConsults.ContainsKey(c.ID));
             }
         }
 
@@ -549,7 +555,8 @@ namespace CustomDesktop
                     contacts[contactID] = contact;
                     leaving.Add(consult.ID);
                 }
-                if (e.Contact.Connections.Length > 1)
+                // A supervisor's silent observe leg is no party to the conference.
+                if (e.Contact.Connections.Count(c => c.CurrentState != TerminalConnectionState.Bridged) > 1)
                 {
                     log.Info($"Conference on contact {contactID} complete");
                     ConferenceComplete?.Invoke(contact);

@@ -35,6 +35,7 @@ namespace EncoderDecoder
         private readonly WebSocket webSocket;
         private readonly object timerLock = new object();
         private Timer statusTimer;
+        private volatile bool closedOnPurpose;
 
         /// <summary>
         /// Opens a socket to the address on a thread of its own; isOpen turns true once it is open.
@@ -98,6 +99,7 @@ namespace EncoderDecoder
             if (socket != null)
             {
                 socket.StopWebsocketStatusTimedWork();
+                socket.closedOnPurpose = true;
                 socket.webSocket.Close(code, reason);
             }
         }
@@ -193,7 +195,11 @@ namespace EncoderDecoder
             {
                 isOpen = false;
             }
-            ConnectionDropped();
+            // A close the desktop asked for (logout, a failed login) is no drop.
+            if (!closedOnPurpose)
+            {
+                ConnectionDropped();
+            }
         }
 
         private void WsOnError(object sender, ErrorEventArgs e)

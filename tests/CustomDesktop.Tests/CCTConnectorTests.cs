@@ -322,6 +322,10 @@ namespace CustomDesktop.Tests
 
                 ben.Connector.AcceptContact(ben.Last["ConsultContactReceived"]);
                 Assert.Equal("ConsultAccepted:" + consult.ID, ann.Events.Last());
+                // The receiver joins the parent's room: the parent's ID finds the consult there.
+                Assert.Equal(consult.ID, ben.Connector.GetContact(long.Parse(chat.ID)).ID);
+                // A supervisor's silent observe leg does not make the transfer a conference.
+                chat.Observe(site.SueTerminal, site.SueTerminal.Address);
 
                 ann.Connector.CompleteTransfer(consult);
 
@@ -329,7 +333,7 @@ namespace CustomDesktop.Tests
                 Assert.Equal(new[] { "ConsultCreated:" + consult.ID, "ConsultAccepted:" + consult.ID }, ann.Events);
                 Assert.DoesNotContain(ben.Events, e => e.StartsWith("ContactDropped"));
                 Assert.NotNull(ben.Connector.GetContact(long.Parse(chat.ID)));
-                Assert.Equal(new[] { site.BenTerminal.Address }, chat.Connections.Select(c => c.Address));
+                Assert.Equal(new[] { site.SueTerminal.Address, site.BenTerminal.Address }, chat.Connections.Select(c => c.Address));
                 Assert.True(site.Server.Contacts.Single(c => c.ID == consult.ID.ToString()).Ended);
             }
         }

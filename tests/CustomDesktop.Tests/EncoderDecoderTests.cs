@@ -324,6 +324,23 @@ namespace CustomDesktop.Tests
         }
 
         [Fact]
+        public void ClosingTheSocketOnPurposeIsNoDrop()
+        {
+            OpenAndLogIn();
+            var states = new List<bool>();
+            Wsock.mmConnectionState onState = state => { lock (states) { states.Add(state); } };
+            Wsock.MMConnectionStateChanged += onState;
+            cleanup.Add(() => Wsock.MMConnectionStateChanged -= onState);
+
+            Wsock.CloseWebSocket(CloseStatusCode.Normal, "Logout");
+
+            Assert.True(WaitUntil(() => !Wsock.isOpen));
+            Thread.Sleep(200);
+            Assert.Empty(states);
+            Assert.False(CCTConnector.connectionToActiveDropped);
+        }
+
+        [Fact]
         public void UnixTimeRoundTripsToLocalTimeOfDayAndDate()
         {
             DateTime utc = new DateTime(2024, 2, 29, 13, 45, 30, DateTimeKind.Utc);
