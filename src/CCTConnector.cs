@@ -43,9 +43,7 @@ namespace CustomDesktop
         private IAgent agent;
         private IAgent[] receivedAgents = new IAgent[0];
         private bool agentLoggedInHere;
-        private long activeContactID;
         private readonly List<ITerminal> subscribedTerminals = new List<ITerminal>();
-        private readonly List<CCTSupervisor> supervisors = new List<CCTSupervisor>();
         private readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
         private readonly Dictionary<long, ITerminalConnection> terminalConnections = new Dictionary<long, ITerminalConnection>();
         // Consults this agent made, and those of them the other agent has not yet answered.
@@ -283,7 +281,6 @@ namespace CustomDesktop
             agent = null;
             agentLoggedInHere = false;
             receivedAgents = new IAgent[0];
-            supervisors.Clear();
             lock (sync)
             {
                 contacts.Clear();
@@ -304,7 +301,6 @@ namespace CustomDesktop
             {
                 CCTSupervisor initial = new CCTSupervisor(toolkit);
                 initial.GetInitialAgentData(cctSession);
-                supervisors.Add(initial);
                 ISupervisor me = cctSession.Supervisors.FirstOrDefault(s => s.UserID.Equals(agent.UserID));
                 if (me == null)
                 {
@@ -316,7 +312,6 @@ namespace CustomDesktop
                     CCTSupervisor supervisor = new CCTSupervisor(toolkit);
                     supervisor.SubscribeUserForEvents(supervised);
                     supervisor.AddExistingChats(supervised.UserID);
-                    supervisors.Add(supervisor);
                 }
             }
             catch (Exception e)
@@ -384,7 +379,7 @@ namespace CustomDesktop
                     return contact;
                 }
                 // A consult receiver joins the parent's room, so the parent's ID finds the consult.
-                return contacts.Values.FirstOrDefault(c => c.IsConsultContact() && c.ParentID == contactID && !originatedConsults.ContainsKey(c.ID));
+                return FindReceivedConsult(contactID);
             }
         }
 
@@ -465,7 +460,6 @@ namespace CustomDesktop
         {
             try
             {
-                activeContactID = contactID;
                 ITerminalConnection terminalConnection;
                 lock (sync)
                 {
@@ -480,6 +474,14 @@ namespace CustomDesktop
             {
                 log.Error($"Exception setting the active contact {contactID}", e);
             }
+        }
+
+        /// <summary>
+        /// The consult on the parent that another agent offered to this one; call inside the lock.
+        /// </summary>
+        private Contact FindReceivedConsult(long parentID)
+        {
+            return contacts.Values.FirstOrDefault(c => c.IsConsultContact() && c.ParentID == parentID && !originatedConsults.ContainsKey(c.ID));
         }
 
         private ITerminalConnection GetTerminalConnection(long contactID)
@@ -547,7 +549,7 @@ namespace CustomDesktop
                 Contact consult;
                 lock (sync)
                 {
-                    consult = contacts.Values.FirstOrDefault(c => c.IsConsultContact() && c.ParentID == contactID && !originatedConsults.ContainsKey(c.ID));
+                    consult = FindReceivedConsult(contactID);
                     if (consult == null)
                     {
                         return;

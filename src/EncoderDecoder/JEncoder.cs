@@ -1,10 +1,8 @@
 using EncoderDecoder.Requests;
-using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using System;
-using System.Reflection;
 
 namespace EncoderDecoder
 {
@@ -14,8 +12,6 @@ namespace EncoderDecoder
     /// </summary>
     public class JEncoder
     {
-        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-
         private static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
             Converters = { new StringEnumConverter() }
