@@ -49,6 +49,8 @@ namespace CustomDesktop
         // Consults this agent made, and those of them the other agent has not yet answered.
         private readonly Dictionary<long, Contact> originatedConsults = new Dictionary<long, Contact>();
         private readonly HashSet<long> pendingConsults = new HashSet<long>();
+        // The address of the agent that offered each consult received here.
+        private readonly Dictionary<long, string> consultingAddresses = new Dictionary<long, string>();
         // Contacts this agent is leaving on purpose; their drop raises nothing.
         private readonly HashSet<long> leaving = new HashSet<long>();
 
@@ -287,6 +289,7 @@ namespace CustomDesktop
                 terminalConnections.Clear();
                 originatedConsults.Clear();
                 pendingConsults.Clear();
+                consultingAddresses.Clear();
                 leaving.Clear();
             }
         }
@@ -367,19 +370,20 @@ namespace CustomDesktop
 
         /// <summary>
         /// Null when the contact is not known here. On a consult receiver the parent's ID gives the
-        /// consult contact.
+        /// live consult contact, unless the parent itself is live here.
         /// </summary>
         public Contact GetContact(long contactID)
         {
             lock (sync)
             {
                 Contact contact;
-                if (contacts.TryGetValue(contactID, out contact))
-                {
-                    return contact;
-                }
+                contacts.TryGetValue(contactID, out contact);
                 // A consult receiver joins the parent's room, so the parent's ID finds the consult.
-                return FindReceivedConsult(contactID);
+                if (!terminalConnections.ContainsKey(contactID))
+                {
+                    contact = FindReceivedConsult(contactID) ?? contact;
+                }
+                return contact;
             }
         }
 
@@ -477,11 +481,13 @@ namespace CustomDesktop
         }
 
         /// <summary>
-        /// The consult on the parent that another agent offered to this one; call inside the lock.
+        /// The live consult on the parent that another agent offered to this one; call inside the
+        /// lock.
         /// </summary>
         private Contact FindReceivedConsult(long parentID)
         {
-            return contacts.Values.FirstOrDefault(c => c.IsConsultContact() && c.ParentID == parentID && !originatedConsults.ContainsKey(c.ID));
+            return contacts.Values.FirstOrDefault(c => c.IsConsultContact() && c.ParentID == parentID &&
+                terminalConnections.ContainsKey(c.ID) && !originatedConsults.ContainsKey(c.ID));
         }
 
         private ITerminalConnection GetTerminalConnection(long contactID)
@@ -517,9 +523,18 @@ namespace CustomDesktop
             if (e.NewState == TerminalConnectionState.Ringing)
             {
                 Contact contact = new Contact(e.Contact);
+                // The agent offering a consult: whether it stays on the parent tells a conference
+                // from a transfer.
+                IConnection consulting = contact.IsConsultContact()
+                    ? e.Contact.Connections.FirstOrDefault(c => c.Address.Name != e.TerminalConnection.Connection.Address.Name)
+                    : null;
                 lock (sync)
                 {
                     contacts[contactID] = contact;
+                    if (consulting != null)
+                    {
+                        consultingAddresses[contactID] = consulting.Address.Name;
+                    }
                 }
                 log.Info($"Contact {contactID} ringing");
                 if (contact.IsConsultContact())
@@ -547,6 +562,7 @@ namespace CustomDesktop
                     return;
                 }
                 Contact consult;
+                string consultingAddress;
                 lock (sync)
                 {
                     consult = FindReceivedConsult(contactID);
@@ -554,11 +570,12 @@ namespace CustomDesktop
                     {
                         return;
                     }
+                    consultingAddresses.TryGetValue(consult.ID, out consultingAddress);
                     contacts[contactID] = contact;
                     leaving.Add(consult.ID);
                 }
-                // A supervisor's silent observe leg is no party to the conference.
-                if (e.Contact.Connections.Count(c => c.CurrentState != TerminalConnectionState.Bridged) > 1)
+                // Whoever else is on the parent, the consulting agent staying on it makes a conference.
+                if (e.Contact.Connections.Any(c => c.Address.Name == consultingAddress))
                 {
                     log.Info($"Conference on contact {contactID} complete");
                     ConferenceComplete?.Invoke(contact);
@@ -576,6 +593,7 @@ namespace CustomDesktop
                 {
                     bool ours = leaving.Remove(contactID) | originatedConsults.Remove(contactID);
                     pendingConsults.Remove(contactID);
+                    consultingAddresses.Remove(contactID);
                     report = !ours && contacts.ContainsKey(contactID);
                 }
                 if (report)

@@ -61,6 +61,8 @@ namespace EncoderDecoder
                     webSocket.Connect();
                     if (webSocket.ReadyState == WebSocketState.Open && current == this)
                     {
+                        // A new socket's drop is a new drop.
+                        CCTConnector.connectionToActiveDropped = false;
                         isOpen = true;
                     }
                 }
@@ -210,7 +212,7 @@ namespace EncoderDecoder
 
         /// <summary>
         /// Tells MMConnectionStateChanged(false) once per drop; CCTConnector.connectionToActiveDropped
-        /// stays set until the desktop shows its logged-out controls.
+        /// stays set until a new socket opens or the desktop shows its logged-out controls.
         /// </summary>
         private void ConnectionDropped()
         {

@@ -324,8 +324,9 @@ namespace CustomDesktop.Tests
                 Assert.Equal("ConsultAccepted:" + consult.ID, ann.Events.Last());
                 // The receiver joins the parent's room: the parent's ID finds the consult there.
                 Assert.Equal(consult.ID, ben.Connector.GetContact(long.Parse(chat.ID)).ID);
-                // A supervisor's silent observe leg does not make the transfer a conference.
+                // A supervisor who observed and barged in does not make the transfer a conference.
                 chat.Observe(site.SueTerminal, site.SueTerminal.Address);
+                chat.BargeIn(site.SueTerminal, site.SueTerminal.Address);
 
                 ann.Connector.CompleteTransfer(consult);
 
@@ -335,6 +336,44 @@ namespace CustomDesktop.Tests
                 Assert.NotNull(ben.Connector.GetContact(long.Parse(chat.ID)));
                 Assert.Equal(new[] { site.SueTerminal.Address, site.BenTerminal.Address }, chat.Connections.Select(c => c.Address));
                 Assert.True(site.Server.Contacts.Single(c => c.ID == consult.ID.ToString()).Ended);
+            }
+        }
+
+        [Fact]
+        public void ConsultWithdrawnThenAnotherTransferredThenTransferredBack()
+        {
+            using (CctSite site = new CctSite())
+            {
+                CctDesk ben = site.LogIn("ben");
+                CctDesk ann = site.LogIn("ann");
+                SwitchContact chat = site.AnsweredChat(ann);
+                long parent = long.Parse(chat.ID);
+                // Ann withdraws her first consult before Ben answers, as closing her consult tab does.
+                ann.Connector.InitiateConference(parent, long.Parse(site.Ben.UserID));
+                long withdrawn = ann.Last["ConsultCreated"].ID;
+                ann.Connector.DisconnectConnection(withdrawn);
+                ann.Connector.SetActiveContact(parent);
+                ann.Connector.InitiateConference(parent, long.Parse(site.Ben.UserID));
+                Contact consult = ann.Last["ConsultCreated"];
+                ben.Connector.AcceptContact(ben.Last["ConsultContactReceived"]);
+                Assert.Equal(consult.ID, ben.Connector.GetContact(parent).ID);
+
+                ann.Connector.CompleteTransfer(consult);
+
+                Assert.Equal(new[] { "ConsultContactReceived:" + withdrawn, "ContactDropped:" + withdrawn,
+                    "ConsultContactReceived:" + consult.ID, "TransferComplete:" + parent }, ben.Events);
+
+                // Ben consults Ann back on the chat she once had and hands it to her.
+                ann.Events.Clear();
+                ben.Connector.InitiateConference(parent, long.Parse(site.Ann.UserID));
+                Contact back = ben.Last["ConsultCreated"];
+                ann.Connector.AcceptContact(ann.Last["ConsultContactReceived"]);
+                Assert.Equal(back.ID, ann.Connector.GetContact(parent).ID);
+
+                ben.Connector.CompleteTransfer(back);
+
+                Assert.Equal(new[] { "ConsultContactReceived:" + back.ID, "TransferComplete:" + parent }, ann.Events);
+                Assert.Equal(new[] { site.AnnTerminal.Address }, chat.Connections.Select(c => c.Address));
             }
         }
 

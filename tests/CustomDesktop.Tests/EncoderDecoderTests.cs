@@ -297,7 +297,7 @@ namespace CustomDesktop.Tests
         }
 
         [Fact]
-        public void DroppedSocketRaisesReconnectOnceAndTellsConnectionLost()
+        public void EachDroppedSocketRaisesReconnectOnceAndTellsConnectionLost()
         {
             Wsock w = OpenAndLogIn();
             var reconnects = new List<bool>();
@@ -321,6 +321,15 @@ namespace CustomDesktop.Tests
             Assert.True(CCTConnector.connectionToActiveDropped);
             Thread.Sleep(1500);
             Assert.Single(reconnects);
+
+            // The reconnection on a new socket, as LoginControl makes it, then a second drop.
+            w = OpenAndLogIn();
+            Wsock.isReconnecting = false;
+            w.StartWebsocketStatusTimedWork();
+            Assert.True(server.DropAgent(Agent));
+
+            Assert.True(WaitUntil(() => reconnects.Count == 2));
+            Assert.Equal(new[] { false, false }, states);
         }
 
         [Fact]
