@@ -101,6 +101,11 @@ namespace CustomDesktop
                 if (r.ResultType == ResultCode.ResultCodeType.CCT_SUCCESS)
                 {
                     log.Info($"CCT login was successful, logging in to Multimedia WS-{Globals.DefaultWSURL}");
+                    // The default CCMM password is the ID of the agent this login chose.
+                    if (Globals.CCMMpassword == null)
+                    {
+                        Globals.CCMMpassword = Globals.agentID.ToString();
+                    }
                     Wsock w = new Wsock(Globals.DefaultWSURL); // new WebSocket
                     Wsock.agentId = Globals.agentID.ToString();
 
@@ -464,15 +469,15 @@ namespace CustomDesktop
             d.password = tbPassword.Password;
             d.domain = tbDomain.Text;
 
-            // If the box is disabled, the agent ID replaces the CCMM password only when one is
-            // already set. A null value stays null.
+            // If the box is disabled, the default CCMM password is left null here: LogIn sets it to
+            // the ID of the agent this login chooses.
             if (tbPasswordCCMM.IsEnabled == true)
             {
                 Globals.CCMMpassword = tbPasswordCCMM.Password;
             }
-            else if (Globals.CCMMpassword != null)
+            else
             {
-                Globals.CCMMpassword = Globals.agentID.ToString();
+                Globals.CCMMpassword = null;
             }
 
             // A new worker is created per submit. LogIn runs on a pool thread and OnLogIn returns

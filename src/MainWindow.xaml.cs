@@ -541,7 +541,7 @@ namespace CustomDesktop
         private void UpdateCustStatus(long guid, bool isConnected)
         {
             //use the parent tab which hold the chat window
-            UcChatTab correctTab = chatrooms[guid];
+            UcChatTab correctTab = GetCorrectTab(guid);
             if (correctTab.ChatWindow != null)
             {
                 log.Info("Found correct tab for customer connection status change");
@@ -1541,11 +1541,13 @@ namespace CustomDesktop
                 Stopwatch stopWatch = new Stopwatch();
                 stopWatch.Start();
 
-                // This loop spins on the UI thread for up to 10 seconds without yielding, so
-                // joinRoomDetails can only gain the entry if the join-room handler runs on another
-                // thread; while it waits, the window does not repaint or take input.
+                // This loop waits on the UI thread for up to 10 seconds for the join-room handler,
+                // which runs on the socket's thread, to add the entry. Each pass lets the dispatcher
+                // run what is queued, so that a handler of an earlier message waiting on the UI
+                // thread does not hold the join room back on the socket's thread.
                 while (stopWatch.Elapsed < TimeSpan.FromSeconds(10))//keep waiting for 10 seconds for the agent join room arrive    
                 {
+                    Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
                     if (joinRoomDetails.ContainsKey(contactID))
                     {
                         AgentJoinRoomNotification joinRoom = joinRoomDetails[contactID];
