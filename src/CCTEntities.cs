@@ -218,9 +218,7 @@ namespace CustomDesktop
         /// </summary>
         public void UpdateSidebar()
         {
-            // Throws NullReferenceException when no handler is subscribed, because the event is
-            // invoked without a null check.
-            SupervisorTabUpdateEvent(listOfMyAgents);
+            SupervisorTabUpdateEvent?.Invoke(listOfMyAgents);
         }
 
         #endregion

@@ -295,10 +295,6 @@ namespace CustomDesktop
                         }
 
                         log.Info($"Completed getting initial CCT data when supervisor logs in");
-                        // Set only inside the matching-supervisor branch. If no supervisor matches
-                        // or an exception is thrown, the flag stays false and AddExistingChats
-                        // loops forever.
-                        completedProcessingInitialData = true;
                         log.Info("UPDATE-SIDEBAR from GetInitialAgentData");
                         cctEntities.UpdateSidebar();
                     }
@@ -311,7 +307,12 @@ namespace CustomDesktop
             }
             catch (Exception e)
             {
-                log.Info($"Exception in get agent data - {e}");
+                log.Error($"Exception in get agent data - {e}");
+            }
+            finally
+            {
+                // Set however the scan ends, matched or not, so AddExistingChats never waits forever.
+                completedProcessingInitialData = true;
             }
         }
 

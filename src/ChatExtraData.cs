@@ -5,8 +5,7 @@ using System.Windows.Controls;
 namespace CustomDesktop
 {
     /// <summary>
-    /// Per-chat UI extras held in WPF tab items. The constructor is private, so instances can only
-    /// be created from inside this class.
+    /// Per-chat UI extras held in WPF tab items.
     /// </summary>
     class ChatExtraData
     {
@@ -14,7 +13,7 @@ namespace CustomDesktop
         public List<TabItem> screenPops;
         public TabControl agentNotes { get; set; }
 
-        private ChatExtraData()
+        public ChatExtraData()
         {
             webPages = new List<TabItem>();
             screenPops = new List<TabItem>();

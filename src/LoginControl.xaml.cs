@@ -243,12 +243,14 @@ namespace CustomDesktop
                     }
                     else
                     {
-                        // Yes starts a fresh run of 49 attempts through a nested call. No
+                        // Yes starts a fresh run of 49 attempts through a nested call, which
+                        // does the retrying from then on, so this loop ends when it returns. No
                         // disconnects from CCT and ends the process with exit code 0.
                         if (MessageBox.Show("Websocket could now be reconnected - Do you want to try again?", "Error", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
                             log.Info("--Retrying due to user selection dialog");
                             WsReconnect(false);
+                            result = true;
                         }
                         else
                         {

@@ -88,6 +88,7 @@ namespace CustomDesktop
             if(!ReadConfig())
             {
                 MessageBox.Show(this, StringResources.ReadConfigErrorMessage);
+                Environment.Exit(1);
             }
             InitializeComponent();
 
@@ -450,8 +451,12 @@ namespace CustomDesktop
                 {
                     log.Info("Received JoinRoom notification for contact - " + messageEvent.body.guid);
                     // Add throws if a join for the same guid is still pending; the exception is
-                    // caught and logged, and the first notification is kept.
-                    joinRoomDetails.Add(messageEvent.body.guid,messageEvent);                  
+                    // caught and logged, and the first notification is kept. The UI thread reads
+                    // the map while it waits in AddNewChatWindow, so each access takes its lock.
+                    lock (joinRoomDetails)
+                    {
+                        joinRoomDetails.Add(messageEvent.body.guid,messageEvent);
+                    }
                 }
 
                 catch (Exception err)
@@ -1120,8 +1125,7 @@ namespace CustomDesktop
                             correctTab.ChatWindow.AppendAsSystemInfo("Agent Exit",
                                                                      string.Format("Agent {0} has left the chat",
                                                                                    notification.body.agentId));
-                            // Dereferences ConsultWindow before the null check below.
-                            correctTab.ConsultWindow.AppendAsSystemInfo("Agent Exit",
+                            correctTab.ConsultWindow?.AppendAsSystemInfo("Agent Exit",
                                                                         string.Format("Agent {0} has left the chat",
                                                                                       notification.body.agentId));
                             //reset the UI to back in conference mode
@@ -1298,9 +1302,9 @@ namespace CustomDesktop
                     }
                 }));
                 
-                // Items are read from the calling thread; the per-tab updates are queued to the
-                // dispatcher.
-                foreach (var item in tabControl.Items)
+                // Items are read on the UI thread, as the calling thread may be the websocket's;
+                // the per-tab updates are queued to the dispatcher.
+                foreach (var item in Dispatcher.Invoke(() => new System.Collections.ArrayList(tabControl.Items)))
                 {
                     var tab = (UcChatTab)item;
                     log.Info("Found a chat tab");
@@ -1548,9 +1552,13 @@ namespace CustomDesktop
                 while (stopWatch.Elapsed < TimeSpan.FromSeconds(10))//keep waiting for 10 seconds for the agent join room arrive    
                 {
                     Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
-                    if (joinRoomDetails.ContainsKey(contactID))
+                    AgentJoinRoomNotification joinRoom;
+                    lock (joinRoomDetails)
                     {
-                        AgentJoinRoomNotification joinRoom = joinRoomDetails[contactID];
+                        joinRoomDetails.TryGetValue(contactID, out joinRoom);
+                    }
+                    if (joinRoom != null)
+                    {
                         //create new chat window
                         UcChatTab newChatWindow;
 
@@ -1597,7 +1605,10 @@ namespace CustomDesktop
                         // The join-room entry is consumed here so that a later join for the same
                         // contact can be added again. WsAgentJoinRoomHandler uses Add, which
                         // throws on a duplicate key.
-                        joinRoomDetails.Remove(contactID);
+                        lock (joinRoomDetails)
+                        {
+                            joinRoomDetails.Remove(contactID);
+                        }
 
                         //if this is an observe type then set the new chat window to the oberserve state and add to
                         //the list of observing contacts
@@ -1643,12 +1654,11 @@ namespace CustomDesktop
             {
                 foreach (AgentJoinRoomNotification.CustomField cField in cFields)
                 {
-                    // A title that appears twice is removed entirely, and a third occurrence adds
-                    // it back. Example: A, A, A leaves one A.
+                    // A title that appears again keeps one field, with the last value given.
                     if (extraFields.ContainsKey("Custom:" + cField.title))
                     {
-                        log.Info("Removing duplicate custom intrinsic");
-                        extraFields.Remove("Custom:" + cField.title);
+                        log.Info("Replacing duplicate custom intrinsic");
+                        extraFields["Custom:" + cField.title] = cField.value;
                     }
                     else
                     {
@@ -1826,7 +1836,7 @@ namespace CustomDesktop
                 
                 node = fileStream.SelectSingleNode("//ThreadSleepTime");
                 // A non-numeric ThreadSleepTime raises FormatException, which skips every later
-                // setting while still returning success. float.Parse of Version can also raise it.
+                // setting and fails the read. float.Parse of Version can also raise it.
                 Globals.ThreadSleepTime = int.Parse(node.InnerText);
                 log.Info("Using thread sleep time: " + Globals.ThreadSleepTime);
 
@@ -1914,7 +1924,8 @@ namespace CustomDesktop
             }
             catch (FormatException e)
             {
-                log.Info(@"Thread sleep time conversion failed, using default 1 sec", e);
+                log.Fatal("A numeric setting in the config file is not a number:", e);
+                isSuccessful = false;
             }
             catch (Exception e)
             {
@@ -1931,7 +1942,7 @@ namespace CustomDesktop
             try
             {
                 RegistryKey key = Registry.LocalMachine;
-                RegistryKey keyValue = key.OpenSubKey(REG_KEY);
+                using RegistryKey keyValue = key.OpenSubKey(REG_KEY);
                 // A missing key returns an empty string, but a missing value or an exception
                 // returns null.
                 if (keyValue == null)
@@ -1954,7 +1965,7 @@ namespace CustomDesktop
             try
             {
                 RegistryKey key = Registry.LocalMachine;
-                RegistryKey keyValue = key.OpenSubKey(REG_KEY);
+                using RegistryKey keyValue = key.OpenSubKey(REG_KEY);
                 if (keyValue == null)
                     return "";
 
@@ -1972,7 +1983,7 @@ namespace CustomDesktop
             try
             {
                 RegistryKey key = Registry.LocalMachine;
-                RegistryKey newKey = key.CreateSubKey(REG_KEY);
+                using RegistryKey newKey = key.CreateSubKey(REG_KEY);
                 newKey.SetValue(USERNAME_KEY, username);
             }
             catch (Exception e)
@@ -1986,7 +1997,7 @@ namespace CustomDesktop
             try
             {
                 RegistryKey key = Registry.LocalMachine;
-                RegistryKey newKey = key.CreateSubKey(REG_KEY);
+                using RegistryKey newKey = key.CreateSubKey(REG_KEY);
                 newKey.SetValue(DOMAIN_KEY, domain);
             }
             catch (Exception e)

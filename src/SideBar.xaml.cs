@@ -148,7 +148,13 @@ namespace CustomDesktop
                     log.Info("Received customer historical transcripts notification");
                     Dispatcher.Invoke(() =>
                     {
-                        custHist.Items.Clear();
+                        // A reply that comes after the agent moved to another contact is only
+                        // stored for its own contact, for RepopulateHistory to show later.
+                        bool forCurrentContact = messageEvent.body.guid == currContactID;
+                        if (forCurrentContact)
+                        {
+                            custHist.Items.Clear();
+                        }
                         //receives the chat history of the current contact conversation
                         List<ReadCustomerHistoryNotification.History> listOfHistories = messageEvent.body.history;
 
@@ -164,13 +170,16 @@ namespace CustomDesktop
                                     listOfHistories)
                             {
                                 var history = new CustomerHistory();
-                                history.guid = currContactID;
+                                history.guid = messageEvent.body.guid;
                                 history.timestring = JDecoder.ConvertFromUnixTimeWithDate(receivedHistory.startTime);
                                 history.transcript = receivedHistory.transcript;
                                 history.source = receivedHistory.source;
                                 history.contactType = receivedHistory.contactType;
 
-                                custHist.Items.Add(history);
+                                if (forCurrentContact)
+                                {
+                                    custHist.Items.Add(history);
+                                }
                                 histories.Add(history);
                             }
                             if (contactHistory.ContainsKey(messageEvent.body.guid))
@@ -698,6 +707,7 @@ namespace CustomDesktop
                         gLoadingConsult.Visibility = Visibility.Hidden;
                        
                         consultStates.Remove(currContactID);
+                        consultStates.Add(currContactID, ConsultState.NONE);
                         MessageBox.Show("No agents are currently available");
                         return;
                     }
@@ -1126,7 +1136,7 @@ namespace CustomDesktop
                                 {
                                     locTolaunch = "http://" + locTolaunch;
                                 }
-                                AddNewScreenPop?.Invoke(locTolaunch, pop.name, 123);
+                                AddNewScreenPop?.Invoke(locTolaunch, pop.name, notification.body.guid);
                             }
                             else
                             {

@@ -185,6 +185,7 @@ namespace CustomDesktop {
             }
             catch (Exception e) {
                 log.Error(e);
+                throw;
             }
         }
 

@@ -980,6 +980,8 @@ namespace CustomDesktop
                         }
                     }
                 }
+                // Codes that all lack display text leave nothing to choose from.
+                this.cbClosedReasons.IsEnabled = this.cbClosedReasons.Items.Count > 0;
             }
             else
             {
@@ -1145,6 +1147,7 @@ namespace CustomDesktop
             catch (Exception ex)
             {
                 log.Error("Exception in EmailForwardClick", ex);
+                MessageBox.Show("The email could not be forwarded");
             }
         }
 
@@ -1279,7 +1282,7 @@ namespace CustomDesktop
 
         private void Completed(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
-            MessageBox.Show("Downloaded");
+            MessageBox.Show(e.Error == null ? "Downloaded" : "Download failed: " + e.Error.Message);
         }
 
         private void EmailAttachClick(object sender, RoutedEventArgs e)

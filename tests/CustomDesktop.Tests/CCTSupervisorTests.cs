@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using EncoderDecoder.Notifications;
 using Nortel.CCT;
 using Xunit;
@@ -82,11 +84,30 @@ namespace CustomDesktop.Tests
         }
 
         [Fact]
-        public void ObserveConnectionIsKeptBargedThenDropped()
+        public async Task SupervisorWhoseIdTheScanDoesNotMatchStillLogsIn()
         {
-            // The sidebar listens to the view in the desktop; without a listener the view throws.
             CCTEntities.pushSupervisorTabUpdate sidebar = agents => { };
             CCTEntities.SupervisorTabUpdateEvent += sidebar;
+            using (CctSite site = new CctSite())
+            {
+                // A user ID with a leading zero reads back as a number without it, so the initial
+                // scan finds no supervisor of that ID.
+                Agent zoe = site.Server.AddAgent("0" + (long.Parse(site.Ben.UserID) + 1), "Zoe", "Zane", UserType.Supervisor);
+                site.Server.AddAccount("CC", "zoe", "pw-zoe", site.Server.AddTerminal("WC-Zoe", "Z" + zoe.UserID, Switch.WebCommunications), zoe);
+                site.Server.Supervise(zoe, site.Ann);
+
+                Task<ResultCode> login = Task.Run(() => new CCTConnector().Connect(site.Details("zoe")));
+
+                Assert.Same(login, await Task.WhenAny(login, Task.Delay(TimeSpan.FromSeconds(10))));
+                Assert.Equal(ResultCode.ResultCodeType.CCT_SUCCESS, (await login).ResultType);
+                Assert.True(CCTEntities.listOfMyAgents.ContainsKey(site.Ann.UserID));
+            }
+            CCTEntities.SupervisorTabUpdateEvent -= sidebar;
+        }
+
+        [Fact]
+        public void ObserveConnectionIsKeptBargedThenDropped()
+        {
             using (CctSite site = new CctSite())
             {
                 CctDesk ann = site.LogIn("ann");
@@ -114,7 +135,6 @@ namespace CustomDesktop.Tests
                 Assert.Equal(new[] { site.AnnTerminal.Address }, chat.Connections.Select(c => c.Address));
                 Assert.Empty(sue.Events.Concat(ann.Events));
             }
-            CCTEntities.SupervisorTabUpdateEvent -= sidebar;
         }
 
     }
