@@ -190,11 +190,11 @@ namespace CustomDesktop
                         }
                     });
                 }
-                catch (Exception messageStructure)
+                catch (Exception ex)
                 {
                     log.Error(
                         "Exception new read customer history notification " + messageEvent.ToString(),
-                        messageStructure);
+                        ex);
                 }
             }
         }
@@ -228,9 +228,9 @@ namespace CustomDesktop
                     Dispatcher.Invoke(() => entities.UpdateSidebar());
 
                 }
-                catch (Exception msgEvent)
+                catch (Exception ex)
                 {
-                    log.Error("Exception in agent data notification ", msgEvent);
+                    log.Error("Exception in agent data notification ", ex);
                 }
             }
         }
@@ -305,13 +305,12 @@ namespace CustomDesktop
                 cdContactCentreSkillset.ID = queue.queueId;
                 cdContactCentreSkillset.name = queue.queueName;
                 cdContactCentreSkillset.routepoint = queue.routepoint;
-                List<GetDestinationsNotification.Agent> grabAgents = queue.agents;
                 List<CDContactCenterAgent> cdContactCenterAgents = new List<CDContactCenterAgent>();
-                foreach (GetDestinationsNotification.Agent agent in grabAgents)
+                foreach (GetDestinationsNotification.Agent agent in queue.agents)
                 {
                     CDContactCenterAgent cdContactCenterAgent = new CDContactCenterAgent();
                     cdContactCenterAgent.ID = int.Parse(agent.agentId);
-                    cdContactCenterAgent.logonID = agent.agentId.ToString();
+                    cdContactCenterAgent.logonID = agent.agentId;
                     cdContactCenterAgent.name = agent.displayName;
                     cdContactCenterAgents.Add(cdContactCenterAgent);
                 }
@@ -738,14 +737,14 @@ namespace CustomDesktop
                     return;
                 }
 
-                ChatNew chatTestEntity = chatData.SelectedItem as ChatNew;
-                if (chatTestEntity.status == TerminalConnectionState.Ringing)
+                ChatNew selectedChat = chatData.SelectedItem as ChatNew;
+                if (selectedChat.status == TerminalConnectionState.Ringing)
                 {
                     MessageBox.Show("Cannot observe chat in a ringing state");
                     return;
                 }
 
-                ChatObserve(chatTestEntity.chatContact);
+                ChatObserve(selectedChat.chatContact);
             }
             catch (Exception err)
             {
@@ -833,8 +832,8 @@ namespace CustomDesktop
                 log.Info("Found a terminal " + terminal.ToString() + " with types - " + terminal.ContactTypes);
 
                 var types = terminal.ContactTypes;
-                var performSearchForWEBCOMM = Array.IndexOf(types, "Web_Communications");
-                if (performSearchForWEBCOMM > -1)
+                var webCommsIndex = Array.IndexOf(types, "Web_Communications");
+                if (webCommsIndex > -1)
                 {
                     log.Info("Setting this to the correct terminal");
                     terminalToUse = terminal;
@@ -1156,9 +1155,9 @@ namespace CustomDesktop
                     }
                 });
             }
-            catch (Exception msgEvent)
+            catch (Exception err)
             {
-                log.Error("Exception populating screenpops", msgEvent);
+                log.Error("Exception populating screenpops", err);
             }
         }
 
@@ -1252,10 +1251,10 @@ namespace CustomDesktop
                 }
                 screenpoplocation.Text = "";
                 //Only want to do this when we know this combobox is not empty
-                ScreenPop chatHistory = screenPops.SelectedItem as ScreenPop;
-                if (chatHistory != null)
+                ScreenPop selectedPop = screenPops.SelectedItem as ScreenPop;
+                if (selectedPop != null)
                 {
-                    string location = chatHistory.location;
+                    string location = selectedPop.location;
                     if (location.Contains("%VALUE%"))
                     {
                         location = location.Replace("%VALUE%", currContactID.ToString());
@@ -1280,8 +1279,7 @@ namespace CustomDesktop
                     {
                         foreach (var chat in agent.agentChats.Values)
                         {
-                            var chatToProcess = chat;
-                            chatData.Items.Add(chatToProcess);
+                            chatData.Items.Add(chat);
                         }
                     }
                 }
@@ -1298,8 +1296,7 @@ namespace CustomDesktop
                         //add the chats for this agent
                         foreach (var chat in selectedAgent.agentChats.Values)
                         {
-                            var chatToProcess = chat;
-                            chatData.Items.Add(chatToProcess);
+                            chatData.Items.Add(chat);
                         }
                     }
                 }

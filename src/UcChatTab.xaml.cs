@@ -204,7 +204,7 @@ namespace CustomDesktop {
             }
         }
 
-        private void ChatWindowChatClosed(UcChatWindow ChatWindow) {
+        private void ChatWindowChatClosed(UcChatWindow chatWindow) {
             if (ChatClosed != null)
                 ChatClosed(this);
         }
@@ -249,8 +249,8 @@ namespace CustomDesktop {
                 // this guid is the main chat's contact id.
                 SendAgentOperation(this.ConsultWindow.contactID.Value, EncoderDecoder.Requests.BaseRequest.JSdestinationType.conference, this.consultedAgent.ToString());
             }
-            catch (Exception a) {
-                log.Error("Exception in complete conference click", a);
+            catch (Exception ex) {
+                log.Error("Exception in complete conference click", ex);
             }
 
         }
