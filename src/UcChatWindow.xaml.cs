@@ -11,7 +11,6 @@ using System.Windows.Navigation;
 using EncoderDecoder;
 using EncoderDecoder.Notifications;
 using EncoderDecoder.Requests;
-using System.Windows.Input;
 
 
 namespace CustomDesktop
@@ -189,7 +188,7 @@ namespace CustomDesktop
         /// Define a new constructor for History
         /// </summary>
         /// <param name="contactID"></param>
-        public UcChatWindow(long name)
+        public UcChatWindow(long contactID)
         {
             InitializeComponent();
             // contactID stays null in a history window. SetType(HISTORY) disables Send, the
@@ -1361,8 +1360,7 @@ namespace CustomDesktop
                 // PopulateClosedReasons ties to there being codes.
                 if (cbClosedReasons.IsEnabled)
                 {
-                    Code item = new Code();
-                    item = cbClosedReasons.SelectedItem as Code;
+                    Code item = cbClosedReasons.SelectedItem as Code;
 
                     if (item == null && cbClosedReasons.Items.Count > 0)
                     {
