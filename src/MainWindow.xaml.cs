@@ -1210,33 +1210,31 @@ namespace CustomDesktop
             return correctTab;
         }
 
-        private ClosedReasonCodes CreateClosedReasonCodesList(IBaseNotification notificationType)
+        private ClosedReasonCodes CreateClosedReasonCodesList(IBaseNotification notification)
         {
             ClosedReasonCodes codes = new ClosedReasonCodes();
             //populate reason codes
-            if (notificationType.GetType() == typeof(AgentQuitChatNotification))
+            if (notification.GetType() == typeof(AgentQuitChatNotification))
             { 
-                AgentQuitChatNotification notificationC = notificationType as AgentQuitChatNotification;
-                codes.defaultReasonCode = notificationC.body.closedReasonCodes.defaultReasonCode;
-                foreach (Code code in notificationC.body.closedReasonCodes.codes)
+                AgentQuitChatNotification quitNotification = notification as AgentQuitChatNotification;
+                codes.defaultReasonCode = quitNotification.body.closedReasonCodes.defaultReasonCode;
+                foreach (Code code in quitNotification.body.closedReasonCodes.codes)
                 {
-                    Code tmpCode = code;
                     Code newCode = new Code();
-                    newCode.id = tmpCode.id;
-                    newCode.closedReason = tmpCode.closedReason;
+                    newCode.id = code.id;
+                    newCode.closedReason = code.closedReason;
                     codes.codes.Add(newCode);
                 }
             }
-            else if (notificationType.GetType() == typeof(CustomerDisconnectNotification))
+            else if (notification.GetType() == typeof(CustomerDisconnectNotification))
             {
-                CustomerDisconnectNotification notificationC = notificationType as CustomerDisconnectNotification;
-                codes.defaultReasonCode = notificationC.body.closedReasonCodes.defaultReasonCode;
-                foreach (Code code in notificationC.body.closedReasonCodes.codes)
+                CustomerDisconnectNotification disconnectNotification = notification as CustomerDisconnectNotification;
+                codes.defaultReasonCode = disconnectNotification.body.closedReasonCodes.defaultReasonCode;
+                foreach (Code code in disconnectNotification.body.closedReasonCodes.codes)
                 {
-                    Code tmpCode = code;
                     Code newCode = new Code();
-                    newCode.id = tmpCode.id;
-                    newCode.closedReason = tmpCode.closedReason;
+                    newCode.id = code.id;
+                    newCode.closedReason = code.closedReason;
                     codes.codes.Add(newCode);
                 }
             }        
@@ -1457,8 +1455,8 @@ namespace CustomDesktop
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     var multiAgentsDialog = new MultipleAgentDialog(agents);
-                    MultipleAgentDialog.MultipleAgentDialogResult size = multiAgentsDialog.Show();
-                    if (size == MultipleAgentDialog.MultipleAgentDialogResult.OK)
+                    MultipleAgentDialog.MultipleAgentDialogResult dialogResult = multiAgentsDialog.Show();
+                    if (dialogResult == MultipleAgentDialog.MultipleAgentDialogResult.OK)
                     {
                         ResultCode login = cctConnector.SetAgent(multiAgentsDialog.SelectedAgent);
                         if (login.ResultType == ResultCode.ResultCodeType.CCT_SUCCESS)
@@ -1827,48 +1825,48 @@ namespace CustomDesktop
             bool isSuccessful = true;
             try
             {
-                var fileStream = new XmlDocument();
-                fileStream.Load("AppSettings.xml");
-                var node = fileStream.SelectSingleNode("//SMFServer");
+                var settingsDocument = new XmlDocument();
+                settingsDocument.Load("AppSettings.xml");
+                var node = settingsDocument.SelectSingleNode("//SMFServer");
 
                 Globals.SMFServer = node.InnerText;
                 log.Info("Using SMF Server: " + Globals.SMFServer);
                 
-                node = fileStream.SelectSingleNode("//ThreadSleepTime");
+                node = settingsDocument.SelectSingleNode("//ThreadSleepTime");
                 // A non-numeric ThreadSleepTime raises FormatException, which skips every later
                 // setting and fails the read. float.Parse of Version can also raise it.
                 Globals.ThreadSleepTime = int.Parse(node.InnerText);
                 log.Info("Using thread sleep time: " + Globals.ThreadSleepTime);
 
-                node = fileStream.SelectSingleNode("//DefaultCCTUserID");
+                node = settingsDocument.SelectSingleNode("//DefaultCCTUserID");
                 Globals.DefaultCCTUser = node.InnerText;
                 log.Info("Using default cct user: " + Globals.DefaultCCTUser);
 
-                node = fileStream.SelectSingleNode("//DefaultCCTServer");
+                node = settingsDocument.SelectSingleNode("//DefaultCCTServer");
                 Globals.DefaultCCTServer = node.InnerText;
                 log.Info("Using default cct server: " + Globals.DefaultCCTServer);
 
-                node = fileStream.SelectSingleNode("//DefaultCCTUserDomain");
+                node = settingsDocument.SelectSingleNode("//DefaultCCTUserDomain");
                 Globals.DefaultCCTDomain = node.InnerText;
                 log.Info("Using default cct domain: " + Globals.DefaultCCTDomain);
                 
-                node = fileStream.SelectSingleNode("//WebSocketURL");
+                node = settingsDocument.SelectSingleNode("//WebSocketURL");
                 Globals.DefaultWSURL = node.InnerText.ToUri();
                 log.Info("Using websocket URL: " + Globals.DefaultWSURL);
 
-                node = fileStream.SelectSingleNode("//HAEnabled");
+                node = settingsDocument.SelectSingleNode("//HAEnabled");
                 Globals.HAEnabled = node.InnerText.ToUpper().Equals("TRUE");
                 log.Info("HAEnabled: " + Globals.HAEnabled);
                 if (Globals.HAEnabled)
                 {
-                    node = fileStream.SelectSingleNode("//CampusAlternateServer");
+                    node = settingsDocument.SelectSingleNode("//CampusAlternateServer");
                     if (node.InnerText.IsNullOrEmpty())
                         Globals.DefaultCampusAlternateServer = null;
                     else
                         Globals.DefaultCampusAlternateServer =  node.InnerText;
 
                     log.Info("Using CampusAlternateServer: " + Globals.DefaultCampusAlternateServer);
-                    node = fileStream.SelectSingleNode("//GeographicAlternateServer");
+                    node = settingsDocument.SelectSingleNode("//GeographicAlternateServer");
                     if (node.InnerText.IsNullOrEmpty())
                         Globals.DefaultGeographicAlternateServer = null;
                     else
@@ -1876,21 +1874,21 @@ namespace CustomDesktop
 
                     log.Info("Using GeographicAlternateServer: " + Globals.DefaultGeographicAlternateServer);
 
-                    node = fileStream.SelectSingleNode("//RGNWebSocket");
+                    node = settingsDocument.SelectSingleNode("//RGNWebSocket");
                     Globals.RGNWebSocket = node.InnerText.ToUri();
                     log.Info("RGNWebSocket: " + Globals.RGNWebSocket);
 
-                    node = fileStream.SelectSingleNode("//RGNMMServer");
+                    node = settingsDocument.SelectSingleNode("//RGNMMServer");
                     Globals.RGNMMServer = node.InnerText;
                     log.Info("RGNMMServer: " + Globals.RGNMMServer);
 
-                    node = fileStream.SelectSingleNode("//AutoReconnect");
+                    node = settingsDocument.SelectSingleNode("//AutoReconnect");
                     Globals.DefaultAutoReconnect = node.InnerText.ToUpper().Equals("TRUE");
                     log.Info("AutoReconnect: " + Globals.DefaultAutoReconnect);
                  }
 
 
-                node = fileStream.SelectSingleNode("//IsSecure");
+                node = settingsDocument.SelectSingleNode("//IsSecure");
 
                 Globals.IsSecure = node.InnerText.ToUpper().Equals("TRUE");
                 log.Info("IsSecure: " + Globals.IsSecure);
@@ -1901,7 +1899,7 @@ namespace CustomDesktop
                 {
                     protocol = "https://";
                 }
-                node = fileStream.SelectSingleNode("//DefaultMMServer");
+                node = settingsDocument.SelectSingleNode("//DefaultMMServer");
                 Globals.DefaultMMServer = node.InnerText;
                 log.Info("Using DefaultMMServer: " + Globals.DefaultMMServer);
                 Globals.AgentUtilityWSSoapURL = protocol + node.InnerText + "/ccmmagentwebservices/AgentUtilityWS.asmx";
@@ -1912,11 +1910,11 @@ namespace CustomDesktop
                 log.Info("Using AgentEmailWSSoapURL: " + Globals.AgentEmailWSSoapURL);
                 log.Info("Using AgentContactWSSoapURL: " + Globals.AgentContactWSSoapURL);
 
-                node = fileStream.SelectSingleNode("//DownloadAttachmentsLocation");
+                node = settingsDocument.SelectSingleNode("//DownloadAttachmentsLocation");
                 Globals.DownloadAttachmentsLocation = node.InnerText;
                 log.Info("DownloadAttachmentsLocation: " + Globals.DownloadAttachmentsLocation);
 
-                node = fileStream.SelectSingleNode("//Version");
+                node = settingsDocument.SelectSingleNode("//Version");
                 Globals.VersionNumber = float.Parse(node.InnerText);
                 log.Info("Version Number: " + Globals.VersionNumber.ToString());
 
@@ -2472,9 +2470,8 @@ namespace CustomDesktop
         private TabControl CreateNewChatExtraForContact()
         {
             //create tab control for new ucChat tab and add it to the chat extra section
-            TabControl tabControl;
-            tabControl = new TabControl();
-            tabControl.HorizontalAlignment = HorizontalAlignment.Stretch;
+            TabControl chatExtraTabs = new TabControl();
+            chatExtraTabs.HorizontalAlignment = HorizontalAlignment.Stretch;
 
             //create notes tab
             TabItem notesTab = new TabItem();
@@ -2491,12 +2488,12 @@ namespace CustomDesktop
             notesTab.Header = "Notes";
             notesTab.Content = grid;
 
-            tabControl.Items.Add(notesTab);
+            chatExtraTabs.Items.Add(notesTab);
             
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    MainChatExtraTabs.Items.Add(tabControl);
-                    MainChatExtraTabs.SelectedItem = tabControl;
+                    MainChatExtraTabs.Items.Add(chatExtraTabs);
+                    MainChatExtraTabs.SelectedItem = chatExtraTabs;
                     // The slider is shown only on the first chat-extra container, so the window
                     // grows by 15 only once.
                     if (!(ChatExtraSlider.Visibility == Visibility.Visible))
@@ -2506,7 +2503,7 @@ namespace CustomDesktop
                 }
             ));
             
-            return tabControl;
+            return chatExtraTabs;
         }
 
         private void AddNewScreenPopHandler(string url, string title, long guid)
@@ -2521,7 +2518,7 @@ namespace CustomDesktop
                     if (chatExtraTabsList.ContainsKey(correctTab))
                     {
                         //tab control in apps section
-                        TabControl tabControl = chatExtraTabsList[correctTab];
+                        TabControl chatExtraTabs = chatExtraTabsList[correctTab];
                         //create new tab
                         TabItem screenPopTab = new TabItem();
 
@@ -2539,8 +2536,8 @@ namespace CustomDesktop
                         screenPopTab.Content = grid;
 
                         //add new tab!
-                        tabControl.Items.Add(screenPopTab);
-                        tabControl.SelectedItem = screenPopTab;
+                        chatExtraTabs.Items.Add(screenPopTab);
+                        chatExtraTabs.SelectedItem = screenPopTab;
                     }
                 }
                     ));
@@ -2561,8 +2558,7 @@ namespace CustomDesktop
                     //if we have a chat tab open, and we are not already on the notes side push it open.
                     if (!slidOut)
                     {
-                        RoutedEventArgs args = new RoutedEventArgs();
-                        ChatExtraSliderClick(null, args);
+                        ChatExtraSliderClick(null, new RoutedEventArgs());
                     }
                 }
                     ));
