@@ -79,8 +79,8 @@ namespace CustomDesktop
                 log.Debug(string.Format("Updating logged in status of agent {0}", agentId));
                 // The indexer throws KeyNotFoundException for an unknown agent. The catch logs it
                 // and the sidebar is not refreshed.
-                SupervisedAgentNew chat = listOfMyAgents[agentId];
-                chat.loggedIn = loggedIn;
+                SupervisedAgentNew agent = listOfMyAgents[agentId];
+                agent.loggedIn = loggedIn;
                 UpdateSidebar();
             }
             catch (Exception e)
@@ -94,8 +94,8 @@ namespace CustomDesktop
             try
             {
                 log.Debug(string.Format("Updating readystatus of agent {0}", agentId));
-                SupervisedAgentNew chat = listOfMyAgents[agentId];
-                chat.readyState = readyStatus;
+                SupervisedAgentNew agent = listOfMyAgents[agentId];
+                agent.readyState = readyStatus;
                 UpdateSidebar();
             }
             catch (Exception e)
@@ -111,20 +111,20 @@ namespace CustomDesktop
                 log.Debug(string.Format("Updating chat {0} belonging to agent {1}", chatToAddOrUpdate.guid, agentId));
                 if (listOfMyAgents.ContainsKey(agentId))
                 {
-                    SupervisedAgentNew chat = listOfMyAgents[agentId];
+                    SupervisedAgentNew agent = listOfMyAgents[agentId];
                     // For a known guid, the stored intrinsics, flag, parent and consult marker are
                     // carried onto the incoming object before it replaces the old one. Without
                     // this, each state event would wipe them.
-                    if (chat.agentChats.ContainsKey(chatToAddOrUpdate.guid))
+                    if (agent.agentChats.ContainsKey(chatToAddOrUpdate.guid))
                     {
                         // New Ajax agent and chat frag, pull intrinsics from storage
-                        chatToAddOrUpdate.intrinsicData = chat.agentChats[chatToAddOrUpdate.guid].intrinsicData;
-                        chatToAddOrUpdate.IntrinsicsFlag = chat.agentChats[chatToAddOrUpdate.guid].IntrinsicsFlag;
-                        chatToAddOrUpdate.parentID = chat.agentChats[chatToAddOrUpdate.guid].parentID;
-                        chatToAddOrUpdate.isConsult = chat.agentChats[chatToAddOrUpdate.guid].isConsult;
+                        chatToAddOrUpdate.intrinsicData = agent.agentChats[chatToAddOrUpdate.guid].intrinsicData;
+                        chatToAddOrUpdate.IntrinsicsFlag = agent.agentChats[chatToAddOrUpdate.guid].IntrinsicsFlag;
+                        chatToAddOrUpdate.parentID = agent.agentChats[chatToAddOrUpdate.guid].parentID;
+                        chatToAddOrUpdate.isConsult = agent.agentChats[chatToAddOrUpdate.guid].isConsult;
 
-                        chat.agentChats.Remove(chatToAddOrUpdate.guid);
-                        chat.agentChats.Add(chatToAddOrUpdate.guid, chatToAddOrUpdate);                       
+                        agent.agentChats.Remove(chatToAddOrUpdate.guid);
+                        agent.agentChats.Add(chatToAddOrUpdate.guid, chatToAddOrUpdate);                       
                     }
                     else
                     {
@@ -144,7 +144,7 @@ namespace CustomDesktop
                             }
                         }
                     
-                        chat.agentChats.Add(chatToAddOrUpdate.guid, chatToAddOrUpdate);
+                        agent.agentChats.Add(chatToAddOrUpdate.guid, chatToAddOrUpdate);
                     }
                 }
                 else
@@ -166,8 +166,8 @@ namespace CustomDesktop
                 log.Debug(string.Format("Removing chat {0} belonging to agent {1}", chatToRemove.guid, agentId));
                 // An unknown agent throws here and is logged. Removing an unknown guid is a silent
                 // no-op.
-                SupervisedAgentNew chat = listOfMyAgents[agentId];                
-                chat.agentChats.Remove(chatToRemove.guid);
+                SupervisedAgentNew agent = listOfMyAgents[agentId];                
+                agent.agentChats.Remove(chatToRemove.guid);
             }
             catch (Exception e)
             {
@@ -186,14 +186,14 @@ namespace CustomDesktop
                 // New Ajax agent fragment containing intrinsics
                 if (listOfMyAgents.ContainsKey(agentId))
                 {
-                    SupervisedAgentNew chat = listOfMyAgents[agentId];
-                    if (chat.agentChats.ContainsKey(guid))
+                    SupervisedAgentNew agent = listOfMyAgents[agentId];
+                    if (agent.agentChats.ContainsKey(guid))
                     {
                         // There is the chance we're receving an update to a chat frag which is ending.
                         // The race condition here is the intrinsics showing but the drop event has begun
                         // removing the chat from the map.
                         log.Debug(string.Format("Updating chat intrinsics for agent {0} on chat {1}",agentId, guid));
-                        ChatNew existingChat = chat.agentChats[guid];
+                        ChatNew existingChat = agent.agentChats[guid];
                         existingChat.intrinsicData = chatIntrinsics;
                         intrinsics.UpdateFlagBasedOnIntrinsics(existingChat);
                     }

@@ -118,9 +118,9 @@ namespace CustomDesktop
             {
                 log.Info($"Subscribing user {user.UserID} to events");
                 //Subscribe all agents on the supervised skillset to their terminal connected events too
-                ((ITerminal)agent.Terminals[0]).TermConnStateChanged += SupervisedTermConnStateEventHandler;
-                ((ITerminal)agent.Terminals[0]).TermConnPropertyChanged += SupervisedTermConnPropertyEventHandler;
-                ((ITerminal)agent.Terminals[0]).PropertyChanged += SupervisedTerminalPropertyEventHandler;
+                agent.Terminals[0].TermConnStateChanged += SupervisedTermConnStateEventHandler;
+                agent.Terminals[0].TermConnPropertyChanged += SupervisedTermConnPropertyEventHandler;
+                agent.Terminals[0].PropertyChanged += SupervisedTerminalPropertyEventHandler;
             }
         }
 
@@ -135,9 +135,9 @@ namespace CustomDesktop
 
             log.Info($"Unsubscribing user {user.UserID} to events");
             //Un-Subscribe all agents on the supervised skillset to their terminal connected events too
-            ((ITerminal)agent.Terminals[0]).TermConnStateChanged -= SupervisedTermConnStateEventHandler;
-            ((ITerminal)agent.Terminals[0]).TermConnPropertyChanged -= SupervisedTermConnPropertyEventHandler;
-            ((ITerminal)agent.Terminals[0]).PropertyChanged -= SupervisedTerminalPropertyEventHandler;
+            agent.Terminals[0].TermConnStateChanged -= SupervisedTermConnStateEventHandler;
+            agent.Terminals[0].TermConnPropertyChanged -= SupervisedTermConnPropertyEventHandler;
+            agent.Terminals[0].PropertyChanged -= SupervisedTerminalPropertyEventHandler;
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace CustomDesktop
             }
             else
             {
-                cctEntities.UpdateAgentLoggedInStatus(agentId, false); ;
+                cctEntities.UpdateAgentLoggedInStatus(agentId, false);
                 UnsubscribeAgentForEvents(user);
             }
 
@@ -249,9 +249,7 @@ namespace CustomDesktop
                 log.Info("Getting initial CCT data when supervisor logs in");
                 completedProcessingInitialData = false;
 
-                ISupervisor[] Supervisors = session.Supervisors;
-
-                foreach (ISupervisor supervisor in Supervisors)
+                foreach (ISupervisor supervisor in session.Supervisors)
                 {
                     if (supervisor.UserID.Equals(Globals.agentID.ToString()))
                     {
@@ -337,8 +335,6 @@ namespace CustomDesktop
                 }
                 //trick to make sure that the dictionary is updated. weird bug with C# and C++ COM objects
                 log.Info("Removing and adding list");
-                // The existing comment's workaround: remove and re-add the same list under the
-                // same key.
                 existingChats.Remove(key);
                 existingChats.Add(key, list);
             }
