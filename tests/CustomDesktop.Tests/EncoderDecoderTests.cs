@@ -119,19 +119,18 @@ namespace CustomDesktop.Tests
         [Fact]
         public void LoginRoundTripRaisesLoginNotificationWithItsResult()
         {
-            string password = Password;
             var logins = Capture(h => WsockEvent.AgentLoginNotification += h, h => WsockEvent.AgentLoginNotification -= h);
 
             new Wsock(address);
             Assert.True(WaitUntil(() => Wsock.isOpen));
-            Wsock.Send(LoginRequest(Agent, password));
+            Wsock.Send(LoginRequest(Agent, Password));
 
             Assert.True(WaitUntil(() => logins.Count == 1));
             Assert.True(((AgentLoginNotification)logins[0]).body.loginSuccess);
             JObject sent = server.Received(Agent).Single();
             Assert.Equal("AgentLoginRequest", (string)sent["type"]);
             Assert.Equal("1.0", (string)sent["apiVersion"]);
-            Assert.Equal(password, (string)sent["body"]["password"]);
+            Assert.Equal(Password, (string)sent["body"]["password"]);
             Assert.Equal("desktop", (string)sent["body"]["clientType"]);
             Assert.False((bool)sent["body"]["reconnect"]);
         }
